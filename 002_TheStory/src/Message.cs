@@ -1,0 +1,26 @@
+namespace TheStory
+{
+    internal enum MessageType
+    {
+        Heart,
+        SweetTalk,
+        Present,
+        BadHeart,
+        BadTalk,
+        WWWWWWWWWWWWW, // Extremly extremly very bad message
+        _LastFlyingMessage = WWWWWWWWWWWWW,
+        Phone,
+        Tv , 
+        Broom , 
+        _FirstBonus = Phone ,
+        _LastBonus = Broom,
+
+        _NumMessageTypes
+    };
+
+    internal enum PlayerGender
+    {
+        Male,
+        Female
+    };
+}
