@@ -64,7 +64,7 @@ namespace TheStory {
         }
 
         private void Init() {
-            font = new Font("Data\\Fonts\\Font.fnt", "Data\\Fonts\\Font.tga");
+            font = new Font("Data/Fonts/Font.fnt", "Data/Fonts/Font.tga");
             menu = new MainMenu(font);
             game = new Game();
             game.Init();

@@ -100,6 +100,7 @@ namespace TheStory {
         }
 
         internal void Reset() {
+            state = State.Intro;
             allTime = 0f;
             introTime = 0f;
             HasEnded = false;
