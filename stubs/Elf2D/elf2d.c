@@ -261,8 +261,11 @@ static int findResource(Resource *table, const char *name)
 static int addResource(Resource *table, const char *name)
 {
 	int i = findResource(table, name);
-	for (i = i >= 0 ? i : 0; i < RESOURCES && table[i].used && strcmp(table[i].name, name) != 0; i++)
+	if (i < 0)
 	{
+		for (i = 0; i < RESOURCES && table[i].used; i++)
+		{
+		}
 	}
 	if (i == RESOURCES)
 	{
