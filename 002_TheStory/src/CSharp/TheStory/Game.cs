@@ -52,7 +52,7 @@ namespace TheStory {
         }
 
         internal void Update(float deltaTime) {
-            if(deltaTime > NextBonusTime/600f) deltaTime = NextBonusTime/600f;
+            if(deltaTime > 1f/60f) deltaTime = 1f/60f;
 
             this.gameTime += deltaTime;
 
@@ -64,8 +64,8 @@ namespace TheStory {
 
             if(matrixEffectOn) {
                 deltaTime *= 0.3f;
-                malePlayer.ChangeLove(-deltaTime*NextBonusTime);
-                femalePlayer.ChangeLove(-deltaTime*NextBonusTime);
+                malePlayer.ChangeLove(-deltaTime*10f);
+                femalePlayer.ChangeLove(-deltaTime*10f);
             }
 
             GameTime time = new GameTime(deltaTime, gameTime);
@@ -173,7 +173,7 @@ namespace TheStory {
             if(player.Gender != message.Catcher) return;
 
             float distance = Vector.Distance(player.Position, message.Position);
-            if(distance + 10f < 40f + 25f) {
+            if(distance + 10f < Player.PlayerRadius + Message.MessageRadius) {
                 player.OnCollision(this, message);
                 message.OnCollision(player);
             }
@@ -201,13 +201,11 @@ namespace TheStory {
         }
 
         private MessageType GenerateMessageType() {
-            int t = random.Next(6);
-            return (MessageType)t;
+            return (MessageType)random.Next((int)MessageType._LastFlyingMessage + 1);
         }
 
         private MessageType GenerateBonusType() {
-            int t = random.Next(6, 9);
-            return (MessageType)t;
+            return (MessageType)random.Next((int)MessageType._FirstBonus, (int)MessageType._LastBonus + 1);
         }
 
         internal void Render() {

@@ -16,7 +16,7 @@ namespace TheStory {
         public extern static bool FreeConsole();
 
         private void Update(float deltaTime) {
-            if(deltaTime > Game.NextBonusTime/600f) deltaTime = Game.NextBonusTime / 600;
+            if(deltaTime > 1f/60f) deltaTime = 1f/60f;
 
             switch(state) {
                 case State.Menu:

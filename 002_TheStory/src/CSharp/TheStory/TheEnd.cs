@@ -27,7 +27,7 @@ namespace TheStory
             Quads.Begin();
             Quads.SetColour(new Color(1, 1, 1, a).ARGB);
             Quads.SetTextureRectangle(0, 0, 1, 1);
-            Quads.DrawRectangle(0, 0, 800, 600);
+            Quads.DrawRectangle(0, 0, Game.WindowWidth, Game.WindowHeight);
             Quads.End();
 
             if (MathUtils.IsBetweanAndMap(endTime, 2, 4, out a))
