@@ -64,11 +64,11 @@ namespace TheStory {
 
             String line = reader.ReadLine(); // font info
             line = reader.ReadLine(); // common info
-            Size = float.Parse(line = reader.ReadLine().Split('=')[1]);
-            Width = int.Parse(line = reader.ReadLine().Split('=')[1]);
-            Height = int.Parse(line = reader.ReadLine().Split('=')[1]);
+            Size = float.Parse(reader.ReadLine().Split('=')[1]);
+            Width = int.Parse(reader.ReadLine().Split('=')[1]);
+            Height = int.Parse(reader.ReadLine().Split('=')[1]);
 
-            int glyphsNum = int.Parse(line = reader.ReadLine().Split('=')[1]);
+            int glyphsNum = int.Parse(reader.ReadLine().Split('=')[1]);
             glyphs = new Dictionary<char, Glyph>(glyphsNum);
             char[] charSpace = new char[] { ' ' };
             for(int i=0; i<glyphsNum; ++i) {

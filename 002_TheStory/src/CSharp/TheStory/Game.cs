@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Elf2D.Maths;
 using Elf2D.Render;
 using Elf2D.Input;
-using Elf2D.Maths;
 using Elf2D;
 using TheStory.Effects;
 using System.Diagnostics;

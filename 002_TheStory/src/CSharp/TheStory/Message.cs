@@ -64,7 +64,7 @@ namespace TheStory {
 
             float size = Message.MessageSize;
             if(lifeTime > 0f && lifeTime < 0.3f) {
-                float s = (float)lifeTime / 0.3f;
+                float s = lifeTime / 0.3f;
                 size = Message.MessageSize * s;
             } else if(lifeTime > 0.3f && lifeTime < 0.5f) {
                 float s = (lifeTime - 0.3f) / (0.5f - 0.3f);

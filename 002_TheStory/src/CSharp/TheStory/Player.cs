@@ -53,7 +53,7 @@ namespace TheStory {
             int mX = 0, mY = 0;
             Elf2D.Input.Mouse.GetPos(ref mX, ref mY);
 
-            float deacc = (float)Math.Abs(mX - position.x);
+            float deacc = Math.Abs(mX - position.x);
             deacc = MathUtils.Clamp(deacc, 0f, Acceleration);
             deacc = 1f - deacc / Acceleration;
             deacc *= 2;

@@ -41,9 +41,7 @@ namespace Elf2D.Network
         {
             // Begin sending a message. The message type also needs to be given.
             BeginSendInternal(messageId);
-            var sendMessage = new SendMessage(SendMessage.Sender.Client);
-
-            return sendMessage;
+            return new SendMessage(SendMessage.Sender.Client);
         }
 
         public static void SetOnConnectCallback(OnConnectCallback function)

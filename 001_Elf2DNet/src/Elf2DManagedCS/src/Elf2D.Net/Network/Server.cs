@@ -50,18 +50,14 @@ namespace Elf2D.Network
 		{
 			// Begin sending a message. The message type also needs to be given.
 			BeginSendToAllInternal(messageId);
-			var sendMessage = new SendMessage(SendMessage.Sender.Server);
-
-			return sendMessage;
+			return new SendMessage(SendMessage.Sender.Server);
 		}
 		
 		public static SendMessage BeginSend(int clientId, ushort messageId)
 		{
 			// Begin sending a message. The message type also needs to be given.
 			BeginSendInternal(clientId, messageId);
-			var sendMessage = new SendMessage(SendMessage.Sender.Server);
-
-			return sendMessage;
+			return new SendMessage(SendMessage.Sender.Server);
 		}
 
 		public static void SetOnClientConnectCallback(OnClientConnectedCallback function)
