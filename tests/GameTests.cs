@@ -117,7 +117,7 @@ namespace Tests
 			game.Init();
 			game.Reset();
 			Player player = new Player(PlayerGender.Male);
-			MessageType[] caught = { MessageType.Heart, MessageType.BadHeart, MessageType.Phone, MessageType.BadTalk, MessageType.WWWWWWWWWWWWW };
+			MessageType[] caught = { MessageType.Heart, MessageType.BadHeart, MessageType.Phone, MessageType.BadTalk, MessageType.VeryBadMessage };
 			float[] loves = { 100f, 60f, 65f, 25f, 0f };
 			for (int i = 0; i < caught.Length; i++)
 			{

@@ -7,8 +7,8 @@ namespace TheStory
         Present,
         BadHeart,
         BadTalk,
-        WWWWWWWWWWWWW, // Extremly extremly very bad message
-        _LastFlyingMessage = WWWWWWWWWWWWW,
+        VeryBadMessage, // Extremly extremly very bad message
+        _LastFlyingMessage = VeryBadMessage,
         Phone,
         Tv , 
         Broom , 

@@ -133,7 +133,7 @@ namespace TheStory {
             switch(message.MessageType) {
                 case MessageType.BadHeart: love -= 40f; break;
                 case MessageType.BadTalk: love -= 40f; break;
-                case MessageType.WWWWWWWWWWWWW: love -= 40f; break;
+                case MessageType.VeryBadMessage: love -= 40f; break;
 
                 case MessageType.Heart: love += 5f; isGood = true; break;
                 case MessageType.Present: love += 5f; isGood = true; break;
